@@ -134,9 +134,9 @@ public partial class GBGenerator: MapGenerator {
 			new CMask(0f, 0.3f, 0.6f, 0.4f), 
 			1));
 
-		// Only the first entry is ever used, and its weight is ignored. That entry is all zeros,
-		// so nothing ends up blocked.
-		CMask mask = possibleMasks[0].First;
+		// One mask is picked by weight: the first, all zeros, blocks nothing and is five times as
+		// likely as each of the others.
+		CMask mask = possibleMasks.WeightedChoice();
 		foreach(Vector4 rect in mask) {
 			// Mask rectangles are fractions of the map. For example, 0.25 on a width of 80 gives
 			// 20 cells, truncated toward zero.

@@ -127,7 +127,7 @@ public class Map
 
 				switch (col)
 				{
-				case CellType.Empty:
+				case CellType.Rock:
 					texOut.SetPixel(corX, ResultY, new Color(0.0f, 0.0f, 0.0f));
 					break;
 				case CellType.Spawn:

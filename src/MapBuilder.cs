@@ -501,10 +501,12 @@ public class MapBuilder : MonoBehaviour
                 PropInfo info = prefab.GetComponent<PropInfo>();
                 if (info)
                 {
-                    // Wall-only props are rejected away from walls, but prefab stays set, so if
-                    // this is the last attempt the rejected prefab is still returned.
+                    // Wall-only props are rejected away from walls, and a rejected one is not kept.
                     if (info.WallProp && !bHasWall)
+                    {
+                        prefab = null;
                         continue;
+                    }
 
                     if (scale.X != prop.Width)
                         bRotate = true;

@@ -273,10 +273,9 @@ public class Prowler : MonoBehaviour {
         if(CheckPlayerInView(true) == null)
         {
             InitCoolDown();
+            return;
         }
 
-        // The attack animation is crossfaded even when InitCoolDown has just run, which overrides
-        // the idle animation.
         meshAnimation.CrossFade("AttackEv");
     }
 
