@@ -18,7 +18,7 @@ namespace UnityEngine
         }
     }
 
-    public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+    public enum AudioRolloffMode { Logarithmic }
 
     public class AudioSource : Behaviour
     {

@@ -7,7 +7,7 @@ using StbImageSharp;
 
 namespace UnityEngine
 {
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum FilterMode { Point, Bilinear }
 
     public class Texture : Object
     {

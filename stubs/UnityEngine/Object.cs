@@ -266,7 +266,6 @@ namespace UnityEngine
         public Animation animation { get { return owner.animation; } }
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return owner.GetComponent(type); }
         public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
         public void SendMessage(string methodName, object value = null) { owner.SendMessage(methodName, value); }

@@ -44,11 +44,6 @@ namespace UnityEngine
             set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
 
-        public Vector3 lossyScale
-        {
-            get { return parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl); }
-        }
-
         public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
@@ -76,8 +71,6 @@ namespace UnityEngine
                 value.children.Add(this);
             changed = ++clock;
         }
-
-        public int childCount { get { return children.Count; } }
 
         public Vector3 TransformPoint(Vector3 point)
         {
