@@ -68,7 +68,7 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool isPrefab;
         internal bool awoken;
-        private bool active = true;
+        internal bool active = true;
 
         public string tag = "Untagged";
         public int layer;
@@ -97,11 +97,6 @@ namespace UnityEngine
             active = value;
             if (value && !Engine.building)
                 Engine.Awaken(this);
-        }
-
-        internal void SetActiveQuietly(bool value)
-        {
-            active = value;
         }
 
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
