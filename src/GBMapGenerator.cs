@@ -314,7 +314,7 @@ public partial class GBGenerator: MapGenerator {
     private void Tunnel(Point start, Point end) {
 		Pathfinder pathBuilder = new Pathfinder ();
 		Pathfinder.Query query = pathBuilder.AddQuery (start, end, null, TunnelCheckTraversal, TunnelGetTraversalCost, null, 0.5f);
-		if (pathBuilder.RunAStar(query)) {
+		if (pathBuilder.RunAStar(query) && query.IsSuccess ()) {
 			query.Path.Add (start);
 			query.Path.Add (end);
 			foreach (Point pos in query.Path) {
@@ -475,9 +475,12 @@ public partial class GBGenerator: MapGenerator {
 			Room spawnRoom = RandomExt.Choice(candRooms);
 			Point posSpawn = GetPointInRoom(spawnRoom);
 
+			// The exit needs a 1x1 prop marker; without one the attempt fails.
+			if (!PropPositions.Exists(p => p.Width == 1 && p.Height == 1))
+				return false;
+
 			PropMarker pm;
-			// Retries until it finds a 1x1 prop for the exit. This never ends if no such prop
-			// exists, and it fails when PropPositions is empty.
+			// Retries until it finds a 1x1 prop for the exit.
 			do {
 				pm = RandomExt.Choice(PropPositions);
 			} while(pm.Width != 1 || pm.Height != 1);
@@ -521,7 +524,7 @@ public partial class GBGenerator: MapGenerator {
 		                                               SolutionCheckTraversal, 
 		                                               SolutionGetTraversalCost,
 		                                               null, 0.5f);
-		if (pathBuilder.RunAStar(query)) {
+		if (pathBuilder.RunAStar(query) && query.IsSuccess ()) {
 			query.Path.Add (start);
 			query.Path.Add (end);
 			// The length also counts the added start and end points.

@@ -79,8 +79,7 @@ public class Map
 
 	/// <summary>
 	/// Checks the cell, then its 8 neighbours row by row, and returns the first one an enemy may
-	/// enter; otherwise returns the input. Neighbours are not range checked, so edge cells can
-	/// index outside the map.
+	/// enter; otherwise returns the input. Neighbours outside the map are skipped.
 	/// </summary>
 	public Point GetClosestWalkable(Point cellPos)
 	{
@@ -88,9 +87,9 @@ public class Map
 		if (!enemyThinksOccupied)
 			return cellPos;
 
-		for (int offY = cellPos.Y - 1; offY <= cellPos.Y + 1; ++offY)
+		for (int offY = Mathf.Max(cellPos.Y - 1, 0); offY <= Mathf.Min(cellPos.Y + 1, Height - 1); ++offY)
 		{
-			for (int offX = cellPos.X - 1; offX <= cellPos.X + 1; ++offX)
+			for (int offX = Mathf.Max(cellPos.X - 1, 0); offX <= Mathf.Min(cellPos.X + 1, Width - 1); ++offX)
 			{
 				if (offX == cellPos.X && offY == cellPos.Y)
 					continue;

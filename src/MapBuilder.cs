@@ -507,10 +507,10 @@ public class MapBuilder : MonoBehaviour
                         prefab = null;
                         continue;
                     }
-
-                    if (scale.X != prop.Width)
-                        bRotate = true;
                 }
+
+                if (scale.X != prop.Width)
+                    bRotate = true;
 
                 // The light flag is set only once a prefab is accepted, so a failed light attempt
                 // tries the light table again next time.

@@ -28,8 +28,8 @@ public class Minimap : MonoBehaviour
     void FixedUpdate()
     {
         // Only update the mask if the cell position changes
-        Point cellPos = Map.Get().WorldToCell(transform.position);
-        // Starts at (0,0), so the mask is first updated as soon as the object is in any other
+        Point cellPos = Map.Get().WorldToCell(Player.position);
+        // Starts at (0,0), so the mask is first updated as soon as the player is in any other
         // cell.
         if(cellPos != LastCell)
         {

@@ -68,7 +68,8 @@ public class Pathfinder {
 	}
 
 	/// <summary>
-	/// Returns true when a path was found; query.Path then holds the points between start and end.
+	/// Returns true once the search has run to its end; query.IsSuccess() then tells whether a path
+	/// was found, and query.Path holds the points between start and end.
 	/// Each point is expanded once, so the search ends once every reachable point is closed.
 	/// </summary>
 	public bool RunAStar(Query query) {
@@ -126,7 +127,7 @@ public class Pathfinder {
 			}
 		}
 
-		return false;
+		return true;
 	}
 
 	private static float Estimate(Query query, Point from) {

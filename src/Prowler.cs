@@ -304,6 +304,11 @@ public class Prowler : MonoBehaviour {
 
             transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(DistToTarget, Vector3.up), Time.deltaTime * ChaseTurnSpeed);
         }
+        else
+        {
+            // Out of reach but still in view: chase again
+            InitChase();
+        }
     }
 
     /// <summary>

@@ -56,7 +56,8 @@ public class Utils
 		Vector2 vSegment = vEnd - vStart;
 		float segLengthSq = vSegment.SqrMagnitude ();
 		
-		f = Vector2.Dot( vSegment, vPoint - vStart ) / segLengthSq;		
+		// A segment of zero length projects every point onto its start.
+		f = segLengthSq > 0 ? Vector2.Dot( vSegment, vPoint - vStart ) / segLengthSq : 0;		
 		if( f <= 0 ) {
 			return vStart;
 		}

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -33,5 +34,20 @@ public class DungeonTests
         Color rock = texture.GetPixel(0, 63), floor = texture.GetPixel(spawn.X, 63 - spawn.Y);
         Assert.Equal(new[] { 0f, 0f, 0f, 1f, 1f, 1f }, new[] { rock.r, rock.g, rock.b, floor.r, floor.g, floor.b });
         Play.NoErrors();
+    }
+
+    [Fact]
+    public void APropSizedFromItsBoundsTurnsToFitAnUprightMarker()
+    {
+        Play.Dungeon();
+        MapBuilder builder = Play.All<MapBuilder>()[0];
+        GameObject bench = Engine.Prefab(new GameObject("Bench"));
+        bench.AddComponent<BoxCollider>().size = new Vector3(3.6f, 1f, 1.4f);
+        object index = Play.Call(builder, "ProcessPropPrefabs", new[] { bench }, new Vector2(2f, 2f));
+        foreach (string table in new[] { "indexGenericProps", "indexHorrorProps", "indexLightProps" })
+            typeof(MapBuilder).GetField(table, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(builder, index);
+        object[] args = { new PropMarker(new Point(1, 1), 1, 2, PropMarker.PropType.Generic), null, true, false };
+        Assert.Same(bench, Play.Call(builder, "SelectPropPrefab", args));
+        Assert.True((bool)args[3]);
     }
 }

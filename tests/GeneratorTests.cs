@@ -60,11 +60,35 @@ public class GeneratorTests
         // A wall of perimeter costs float.MaxValue: even a check that lets every step through finds no way.
         gen.CellMap = Grid(7, (x, y) => x == 3 ? CellType.Perimeter : CellType.Rock);
         query = finder.AddQuery(new Point(1, 1), new Point(5, 1), null, (a, b, m) => b.X >= 0 && b.Y >= 0 && b.X < 7 && b.Y < 7, gen.TunnelGetTraversalCost, null, 0.5f);
-        Assert.False(finder.RunAStar(query));
+        Assert.True(finder.RunAStar(query));
         Assert.False(query.IsSuccess());
+        Play.Call(gen, "Tunnel", new Point(1, 1), new Point(5, 1));
+        Assert.Equal(CellType.Rock, gen.CellMap[1][1].Type);
         gen.CellMap[4][3].Set(CellType.Room);
         Assert.True(finder.RunAStar(query));
         Assert.Contains(new Point(3, 4), query.Path);
+    }
+
+    [Fact]
+    public void SpawnAndExitNeedAnExitMarkerAndAWayBetween()
+    {
+        GBGenerator gen = new GBGenerator();
+        gen.Options = new GBGenerator.MapOptions(9, 9);
+        gen.CellMap = Grid(9, (x, y) => x > 0 && y > 0 && x < 8 && y < 8 && x != 4 ? CellType.Room : CellType.Rock);
+        RoomTemplate safe = new RoomTemplate();
+        safe.CanBeSafe = true;
+        gen.Rooms = new List<Room> { new Room(1, 1, 3, 7, safe), new Room(5, 1, 3, 7, safe) };
+        gen.PropPositions = new List<PropMarker>();
+        object[] args = { new Point(), new Point() };
+        Assert.False((bool)Play.Call(gen, "SetSpawnAndExit", args));
+        gen.PropPositions.Add(new PropMarker(new Point(5, 2), 2, 1, PropMarker.PropType.Generic));
+        Assert.False((bool)Play.Call(gen, "SetSpawnAndExit", args));
+
+        args = new object[] { new Point(2, 2), new Point(5, 2), 0 };
+        Assert.False((bool)Play.Call(gen, "CheckSolutionPath", args));
+        gen.CellMap[3][4].Set(CellType.Corridor);
+        Assert.True((bool)Play.Call(gen, "CheckSolutionPath", args));
+        Assert.Equal(6, args[2]);
     }
 
     [Fact]

@@ -85,6 +85,8 @@ public class HelperTests
         Assert.Equal(new Point(1, 1), map.GetClosestWalkable(new Point(1, 1)));
         Assert.Equal(new Point(1, 1), map.GetClosestWalkable(new Point(2, 1)));
         Assert.Equal(new Point(1, 1), map.GetClosestWalkable(new Point(2, 2)));
+        Assert.Equal(new Point(1, 1), map.GetClosestWalkable(new Point(0, 0)));
+        Assert.Equal(new Point(3, 3), map.GetClosestWalkable(new Point(3, 3)));
         cells[1][2].IsDoor = true;
         Assert.Equal(new Point(2, 1), map.GetClosestWalkable(new Point(2, 1)));
     }

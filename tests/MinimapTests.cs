@@ -11,7 +11,7 @@ public class MinimapTests
         Renderer minimap = Play.Tagged<Renderer>(Tags.Minimap);
         Texture2D mask = (Texture2D)minimap.sharedMaterial.GetTexture("_LevelMap");
         System.Func<Point, float> alpha = p => mask.GetPixel(p.X, 63 - p.Y).a;
-        Point first = Map.Get().WorldToCell(minimap.transform.position);
+        Point first = Map.Get().WorldToCell(player.position);
         Assert.Equal(0.4f, alpha(first), 3);
         Assert.Equal(0.32f, alpha(first + new Point(0, 1)), 3);
         Assert.Equal(0f, alpha(new Point(first.X < 32 ? 62 : 1, first.Y < 32 ? 62 : 1)));
@@ -24,6 +24,13 @@ public class MinimapTests
         Vector2 marker = minimap.sharedMaterial.GetTextureOffset("_Marker");
         Assert.Equal((0.5f - cell.X) / 64f, marker.x, 5);
         Assert.Equal((0.5f - 63 + cell.Y) / 64f, marker.y, 5);
+
+        // The mask follows the player, even where the minimap itself stays behind.
+        minimap.transform.parent = null;
+        Point unseen = Enumerable.Range(0, 64 * 64).Select(i => new Point(i % 64, i / 64)).First(p => Map.Get().At(p).IsClear() && alpha(p) == 0f);
+        player.position = Map.Get().CellToWorld(unseen) + Vector3.up * 1.05f;
+        Script.Wait(0.1f);
+        Assert.True(alpha(unseen) >= 0.4f);
         Play.NoErrors();
     }
 

@@ -63,6 +63,12 @@ public static class Play
         return target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
     }
 
+    /// <summary>A script's private method, called as the game calls it; out values land in args.</summary>
+    public static object Call(object target, string name, params object[] args)
+    {
+        return target.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, args);
+    }
+
     /// <summary>Sets a private static field: the Permutators that chests and locks share.</summary>
     public static void Static(Type type, string name, object value)
     {

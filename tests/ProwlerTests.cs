@@ -119,6 +119,24 @@ public class ProwlerTests
     }
 
     [Fact]
+    public void AnAttackerChasesAgainOnceThePlayerIsOutOfReachButInSight()
+    {
+        Transform player = Away();
+        Prowler prowler = Meet(player);
+        Assert.True(Play.Until(() => State(prowler) == "Attacking", 4f));
+        player.position = Far;
+        Vector3 at = prowler.transform.position;
+        RaycastHit hit;
+        Vector3 spot = Play.All<NavNode>().Select(n => n.transform.position + Vector3.up * 1.05f).First(p =>
+            new Vector3(p.x - at.x, 0f, p.z - at.z).magnitude > 4f && (p - at).magnitude < 12f && !Physics.Linecast(at + Vector3.up, p + Vector3.up, out hit));
+        player.position = spot;
+        prowler.transform.rotation = Quaternion.LookRotation(new Vector3(spot.x - at.x, 0f, spot.z - at.z), Vector3.up);
+        Script.Frame();
+        Assert.Equal("Chasing", State(prowler));
+        Play.NoErrors();
+    }
+
+    [Fact]
     public void ApplyAttackEndsTheLevelOnce()
     {
         Transform player = Play.Dungeon();
