@@ -461,6 +461,10 @@ public partial class GBGenerator: MapGenerator {
 		exitPoint = new Point();
 
 		List<Tuple<Room,Point,PropMarker>> startCandidates = new List<Tuple<Room,Point,PropMarker>>();
+		// The exit needs a 1x1 prop marker; without one the attempt fails.
+		if (!PropPositions.Exists(p => p.Width == 1 && p.Height == 1))
+			return false;
+
 		// Samples six spawn/exit pairs and keeps the one with the longest walking path.
 		for(int k = 0; k < 6; k++) {
 			List<Room> candRooms = new List<Room>();
@@ -474,10 +478,6 @@ public partial class GBGenerator: MapGenerator {
 
 			Room spawnRoom = RandomExt.Choice(candRooms);
 			Point posSpawn = GetPointInRoom(spawnRoom);
-
-			// The exit needs a 1x1 prop marker; without one the attempt fails.
-			if (!PropPositions.Exists(p => p.Width == 1 && p.Height == 1))
-				return false;
 
 			PropMarker pm;
 			// Retries until it finds a 1x1 prop for the exit.
