@@ -60,7 +60,7 @@ public class BinaryHeap<T> where T: System.IComparable<T>
 				T temp = m_Elements[index];
 				m_Elements[index] = m_Elements[index/2];
 				m_Elements[index/2] = temp;
-				index = (int)(index/2);
+				index = index/2;
 			} else {
 				break;
 			}

@@ -64,7 +64,7 @@ namespace Triangulator {
 				List <Geometry.Edge> edgeBuffer = new List<Geometry.Edge> ();
 				
 				// for each known triangle in the triangulation
-				for (int t = 0; t < (int)triangleList.Count; t++)
+				for (int t = 0; t < triangleList.Count; t++)
 				{
 					// if the vertex[c] lies within the circumcircle of triangle[a]
 					if (InCircle(Vertex[c], Vertex[triangleList[t].p1], Vertex[triangleList[t].p2], Vertex[triangleList[t].p3]))
@@ -87,9 +87,9 @@ namespace Triangulator {
 				// delete duplicate edges
 				//  this leaves the edges of the enclosing polygon only
 				
-				for (int j = (int)edgeBuffer.Count - 2; j >= 0; j--)
+				for (int j = edgeBuffer.Count - 2; j >= 0; j--)
 				{
-					for (int k = (int)edgeBuffer.Count - 1; k >= (j + 1); k--)
+					for (int k = edgeBuffer.Count - 1; k >= (j + 1); k--)
 					{
 						// if these two edges are coincident
 						if (edgeBuffer[j].Equals (edgeBuffer[k]))
@@ -132,7 +132,7 @@ namespace Triangulator {
 			
 			// remove all remaining triangles that touch a vertice of the supertriangle
 			
-			for (int t = (int)triangleList.Count - 1; t >= 0; t--)
+			for (int t = triangleList.Count - 1; t >= 0; t--)
 			{
 				// Only triangles whose three indices all name original points are kept.
 				if ((triangleList[t].p1 < vertexCount) && (triangleList[t].p2 < vertexCount) && (triangleList[t].p3 < vertexCount))
