@@ -7,11 +7,10 @@ public class EyeClip : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-        Vector3 locPos = camera.transform.localPosition;
         Vector3 globPos = transform.position;
         Vector3 origin = originRef.position;
         clippingFactor = 0.0f;
-        Vector3 clipPos = Clip(origin, globPos, 0.15f, collisionMask, out clippingFactor);
+        Clip(origin, globPos, 0.15f, collisionMask, out clippingFactor);
 	}
 
     /// <summary>

@@ -814,9 +814,8 @@ public class GBRoomGenerators {
 		
 		//Gestion de apariciones de props
 		foreach(IntRect prop in template.Props) {
-			float ranNum = gen.Options.PropClutter;
 			// Each prop marker is kept with probability PropClutter.
-			if (gen.Random.NextDouble() > ranNum) {
+			if (gen.Random.NextDouble() > gen.Options.PropClutter) {
 				continue;
 			}
 			else {

@@ -89,9 +89,7 @@ public class Intro : MonoBehaviour {
     Color GetFadeColor(Renderer renderer)
     {
         TextMesh tm = renderer.GetComponent<TextMesh>();
-        Color result = (tm == null ? renderer.material.color : tm.color);
-
-        return result;
+        return (tm == null ? renderer.material.color : tm.color);
     }
 
 	// Update is called once per frame
