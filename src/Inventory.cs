@@ -45,7 +45,7 @@ public class Inventory : MonoBehaviour
 				NumItems = new int[4];
 
 				// +1 for the torch
-				NumItems[0] = 1;
+				NumItems[(int)Collectable.EItemType.Oil] = 1;
 
 				ItemInstances = new List<GameObject>();
 				ItemPositions = new List<Vector3>();
