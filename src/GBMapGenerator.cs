@@ -67,22 +67,22 @@ public partial class GBGenerator: MapGenerator {
 		CleanMapCells();
 
 		// One clear interior point per room. A random subset of these becomes fog positions.
-		List<Point> doorPositions = new List<Point>();
+		List<Point> fogCandidates = new List<Point>();
 		foreach(Room room in Rooms) {
-			doorPositions.Add(GetPointInRoom(room));
+			fogCandidates.Add(GetPointInRoom(room));
 		}
 		// Weighted pick of how many fog spots to place. Two is the most likely count, with 0 to 4
 		// possible.
 		int[] pickArray = {0, 1, 1, 1, 2, 2, 2, 2, 3, 4};
-		int iNumDoors = RandomExt.Choice(pickArray);
-		for(int i = 0; i < iNumDoors; i++) {
+		int iNumFogs = RandomExt.Choice(pickArray);
+		for(int i = 0; i < iNumFogs; i++) {
 			// Stops early when there are fewer rooms than the count picked, so no room gets a
 			// second fog spot.
-			if (doorPositions.Count == 0)
+			if (fogCandidates.Count == 0)
 				break;
-			int r = UnityEngine.Random.Range(0, doorPositions.Count);
-			FogPositions.Add(doorPositions[r]);
-			doorPositions.RemoveAt(r);
+			int r = UnityEngine.Random.Range(0, fogCandidates.Count);
+			FogPositions.Add(fogCandidates[r]);
+			fogCandidates.RemoveAt(r);
 		}
 
 		Map map = new Map(Options.Width, Options.Height, CellMap, Rooms, PropPositions, DoorPositions, FogPositions);
@@ -271,22 +271,22 @@ public partial class GBGenerator: MapGenerator {
 				doorPoint1.Y = doorPoint1.Y / 2;
 				doorPoint2.X = doorPoint2.X / 2;
 				doorPoint2.Y = doorPoint2.Y / 2;
-				Pathfinder.Query query2 = pathBuilder.AddQuery (doorPoint1, doorPoint2, null, 
+				Pathfinder.Query query = pathBuilder.AddQuery (doorPoint1, doorPoint2, null, 
 			                                                   TunnelCheckTraversalDouble, 
 			                                                   TunnelGetTraversalCostDouble,
 			                                                   null, 0.5f);
-				if (pathBuilder.RunAStar(query2)) {
+				if (pathBuilder.RunAStar(query)) {
 					// When no double path is found, it falls back to a single-width tunnel between
 					// the original full-resolution doors.
-					if (!query2.IsSuccess ()) {
-						pathBuilder.FreeQuery (query2);
+					if (!query.IsSuccess ()) {
+						pathBuilder.FreeQuery (query);
 						doorPoint1 = tunnel.Item1;
 						doorPoint2 = tunnel.Item2;
 						Tunnel (doorPoint1, doorPoint2);
 					} else {
-						query2.Path.Add (doorPoint1);
-						query2.Path.Add (doorPoint2);
-						foreach (Point pos in query2.Path) {
+						query.Path.Add (doorPoint1);
+						query.Path.Add (doorPoint2);
+						foreach (Point pos in query.Path) {
 							// Each grid step covers a 2x2 block of map cells, starting at (2x,
 							// 2y).
 							for (int i = pos.Y*2; i <= pos.Y*2+1; i++) {
@@ -301,7 +301,7 @@ public partial class GBGenerator: MapGenerator {
 								}
 							}
 						}
-						pathBuilder.FreeQuery (query2);
+						pathBuilder.FreeQuery (query);
 						// Only double corridors that succeed are counted. Generate rejects the map
 						// when this count is below 2.
 						iNumDoubleCorridors++;
@@ -436,11 +436,11 @@ public partial class GBGenerator: MapGenerator {
 	}
 	
 	public bool TunnelCheckTraversalDouble(Point from, Point end, object movementDesc) {
-		Point to = new Point(from.X*2, from.Y*2);
+		Point origin = new Point(from.X*2, from.Y*2);
 		Point target = new Point(end.X*2, end.Y*2);
 		
 		// Both cells of the 2x2 block must lie inside the one-cell border.
-		if (to.X < 1 || to.X + 1 >= Options.Width - 1 || to.Y < 1 || to.Y + 1 >= Options.Height - 1 ||
+		if (origin.X < 1 || origin.X + 1 >= Options.Width - 1 || origin.Y < 1 || origin.Y + 1 >= Options.Height - 1 ||
 			target.X < 1 || target.X + 1 >= Options.Width - 1 || target.Y < 1 || target.Y + 1 >= Options.Height - 1)
 			return false;
 		
@@ -706,10 +706,10 @@ public class GBRoomGenerators {
 			for(int i = 0; i < texTemp.height; i++) {
 				// Texture rows count from the bottom, and the layout is indexed from the top, so
 				// rows are flipped.
-				int auxHeight = texTemp.height - 1 - i;
+				int texY = texTemp.height - 1 - i;
 				roomTemplates[t].Layout[i] = new CellType[texTemp.width];
 				for(int j = 0; j < texTemp.width; j++) {
-					Color color = texTemp.GetPixel(j, auxHeight);
+					Color color = texTemp.GetPixel(j, texY);
 					if (IsColor(color, colorPerimeter)) {
 						roomTemplates[t].Layout[i][j] = CellType.Perimeter;
 					}
@@ -728,8 +728,8 @@ public class GBRoomGenerators {
 						    !roomTemplates[t].DoubleDoors.Contains(singlePosU)) {
 							roomTemplates[t].Doors.Add(new Point(j, i));
 							// Por adelantado miramos si existe puerta doble
-							if ((j + 1 < texTemp.width && texTemp.GetPixel(j + 1, auxHeight) == colorDoor) ||
-							    (i + 1 < texTemp.height && texTemp.GetPixel(j, auxHeight - 1) == colorDoor)) {
+							if ((j + 1 < texTemp.width && texTemp.GetPixel(j + 1, texY) == colorDoor) ||
+							    (i + 1 < texTemp.height && texTemp.GetPixel(j, texY - 1) == colorDoor)) {
 								if (j % 2 != 0 && i % 2 != 0) {
 									Debug.LogError ("Posicion de puerta doble incorrecta en " + texTemp.name + "(" + j + ", " + i + ")");
 								}
@@ -746,7 +746,7 @@ public class GBRoomGenerators {
 						//Mira si la posición de arriba(señal de comienzo de prop) ya se ha contemplado o si esta es la esquina superior derecha de la marca del prop
 						Color colorUp = texTemp.GetPixel(j, texTemp.height - 1 - (i - 1));
 						//Y mira si la posición de la izquierda(eje del prop) es la misma que esta (Cualquier otra posición sería parte de la misma marca pasando por alto el borde superior derecho que estamos evitando)
-						Color colorLeft = texTemp.GetPixel(j - 1, auxHeight);
+						Color colorLeft = texTemp.GetPixel(j - 1, texY);
 						// Any other colour marks a prop. Its top-left corner is where neither the
 						// left nor the upper neighbour has the same colour.
 						if (colorLeft != color && colorUp != color) {
@@ -757,7 +757,7 @@ public class GBRoomGenerators {
 							// colour still matches.
 							do {
 								width++;
-								next = texTemp.GetPixel(j + width, auxHeight);
+								next = texTemp.GetPixel(j + width, texY);
 							} while (next == color);
 							
 							do {

@@ -132,15 +132,15 @@ public class MapBuilder : MonoBehaviour
                         {
                             if (Random.value < 0.2f)
                             {
-                                GameObject probeGO = (GameObject)Instantiate(ghostSpawnPrefab);
-                                probeGO.name = "spawn_" + i + "_" + j;
-                                probeGO.transform.parent = ghostSpawns.transform;
+                                GameObject spawnGO = (GameObject)Instantiate(ghostSpawnPrefab);
+                                spawnGO.name = "spawn_" + i + "_" + j;
+                                spawnGO.transform.parent = ghostSpawns.transform;
 
                                 Vector3 vPos = new Vector3(i * vCellSize.x, 0.0f, -j * vCellSize.y);
                                 vPos += new Vector3(vCellSize.x / 2.0f, 0.0f, -vCellSize.y / 2.0f);
-                                probeGO.transform.localPosition = vPos;
+                                spawnGO.transform.localPosition = vPos;
 
-                                cell.Spawn = probeGO.GetComponent<VisibilityProbe>();
+                                cell.Spawn = spawnGO.GetComponent<VisibilityProbe>();
                             }
                         }
                     }
@@ -151,21 +151,21 @@ public class MapBuilder : MonoBehaviour
                 }
 
                 // If any of the adjacent map cells are clear, place a wall
-                bool bHasClear = true;
+                bool bNoClearNeighbour = true;
 
                 if (i > 0 && map.CellMap[j][i - 1].IsClear())
-                    bHasClear = false;
+                    bNoClearNeighbour = false;
 
                 if (j > 0 && map.CellMap[j - 1][i].IsClear())
-                    bHasClear = false;
+                    bNoClearNeighbour = false;
 
                 if (i < width - 1 && map.CellMap[j][i + 1].IsClear())
-                    bHasClear = false;
+                    bNoClearNeighbour = false;
 
                 if (j < height - 1 && map.CellMap[j + 1][i].IsClear())
-                    bHasClear = false;
+                    bNoClearNeighbour = false;
 
-                if (bHasClear)
+                if (bNoClearNeighbour)
                     continue;
 
                 GameObject wallInstance = (GameObject)Instantiate(wallPrefab, Vector3.zero, Quaternion.identity);
@@ -373,15 +373,15 @@ public class MapBuilder : MonoBehaviour
 
                                 if (!OnDoor)
                                 {
-                                    GameObject probeGO = (GameObject)Instantiate(ghostSpawnPrefab);
-                                    probeGO.name = "spawn_" + i + "_" + j;
-                                    probeGO.transform.parent = ghostSpawns.transform;
+                                    GameObject spawnGO = (GameObject)Instantiate(ghostSpawnPrefab);
+                                    spawnGO.name = "spawn_" + i + "_" + j;
+                                    spawnGO.transform.parent = ghostSpawns.transform;
 
                                     Vector3 vPos = new Vector3(i * vCellSize.x, 0.0f, -j * vCellSize.y);
                                     vPos += new Vector3(vCellSize.x / 2.0f, 0.0f, -vCellSize.y / 2.0f);
-                                    probeGO.transform.localPosition = vPos;
+                                    spawnGO.transform.localPosition = vPos;
 
-                                    cell.Spawn = probeGO.GetComponent<VisibilityProbe>();
+                                    cell.Spawn = spawnGO.GetComponent<VisibilityProbe>();
                                 }
                             }
                         }
