@@ -20,12 +20,12 @@ public class EyeClip : MonoBehaviour {
     public static Vector3 Clip(Vector3 origin, Vector3 curPos, float radius, LayerMask mask, out float clippingFactor)
     {
         clippingFactor = 0.0f;
-        Vector3 dist = curPos - origin;
-        float mag = dist.magnitude;
+        Vector3 dir = curPos - origin;
+        float mag = dir.magnitude;
         // Dividing by mag when origin equals curPos gives a NaN direction.
-        dist /= mag;
+        dir /= mag;
         RaycastHit rayhit;
-        if (Physics.Raycast(origin, dist, out rayhit, Mathf.Infinity, mask))
+        if (Physics.Raycast(origin, dir, out rayhit, Mathf.Infinity, mask))
         {
             // Hit somewhere. Place camera outside wall, together with radius
             float hitmag = (rayhit.point - origin).magnitude;
@@ -35,7 +35,7 @@ public class EyeClip : MonoBehaviour {
             {
                 // Hit collider
                 clippingFactor = 1.0f;
-                return origin + dist * (wanted_mag);
+                return origin + dir * (wanted_mag);
             }
             // Check if we should lerp the camera
             if (wanted_mag - mag <= 0.2f)

@@ -122,9 +122,9 @@ public class Map
 
 			for (int corX=0 ; corX<Width ; ++corX)
 			{
-				CellType col = CellMap[corY][corX].Get();
+				CellType cellType = CellMap[corY][corX].Get();
 
-				switch (col)
+				switch (cellType)
 				{
 				case CellType.Rock:
 					texOut.SetPixel(corX, ResultY, new Color(0.0f, 0.0f, 0.0f));

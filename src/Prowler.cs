@@ -121,10 +121,10 @@ public class Prowler : MonoBehaviour {
                     int Weight = 100;
                     Vector3 SearchNodeDir = search.transform.position - CurNode.transform.position;
                     SearchNodeDir.Normalize();
-                    float Angle = Vector3.Dot(transform.forward, SearchNodeDir);
+                    float CosAngle = Vector3.Dot(transform.forward, SearchNodeDir);
                     // A node behind the monster (dot below -0.1, a little past 90 degrees) gets
                     // weight 1 against 100, so turning back is rare but still possible.
-                    if (Angle < -0.1f) Weight = 1;
+                    if (CosAngle < -0.1f) Weight = 1;
 
                     Choices.Add(new Pair<NavNode, int>(search, Weight));
                 }
@@ -312,8 +312,8 @@ public class Prowler : MonoBehaviour {
     }
 
     /// <summary>
-    /// Not called from the code shown here. The same 3 unit horizontal range gates the damage of
-    /// 0.8.
+    /// Called by an event of the AttackEv animation. The same 3 unit horizontal range gates the
+    /// damage of 0.8.
     /// </summary>
     private void DoAttack()
     {

@@ -107,8 +107,8 @@ public class Unlockable : MonoBehaviour {
 				// Only one roll per door: afterwards either CanBash is false or BashProgress sits
 				// between 0.3 and 0.7, so the > 1 test fails.
 				if(CanBash && BashProgress > 1f) {
-					bool change = BashChance.Next;
-					if(!change) {
+					bool doBash = BashChance.Next;
+					if(!doBash) {
 						CanBash = false;
 					} else {
 						// A weak lock is made slower, from 1 to 2.5, when a bash is due, so the

@@ -99,7 +99,7 @@ public class Utils
 		
 		if( path.Count < 2 ) return 0;
 		
-		float s = float.MaxValue;
+		float closestDist = float.MaxValue;
 		int closestIndex = 0;
 		for( int i=0; i < path.Count-1; ++i ) {
 			Vector2 vStart = path[i];
@@ -109,10 +109,10 @@ public class Utils
 			Vector2 proj = ProjectPointOnSegment( vPoint, vStart, vEnd, out curF );
 			float dist = (vPoint - proj).SqrMagnitude ();
 			
-			if( dist <= s )
+			if( dist <= closestDist )
 			{							
 				closestIndex = i;
-				s = dist;
+				closestDist = dist;
 				f = curF;
 				vProjection = proj;
 			}
