@@ -684,7 +684,7 @@ public class GBRoomGenerators {
 		// Procesar templates
 
 		Color colorPerimeter = Color.black;
-		Color colorRock = new Color(0.5f, 0.5f, 0.5f);
+		Color colorRock = Color.gray;
 		Color colorRoom = Color.white;
 		Color colorDoor = Color.green;
 		Color colorEntrance = Color.red;

@@ -127,32 +127,32 @@ public class Map
 				switch (cellType)
 				{
 				case CellType.Rock:
-					texOut.SetPixel(corX, ResultY, new Color(0.0f, 0.0f, 0.0f));
+					texOut.SetPixel(corX, ResultY, Color.black);
 					break;
 				case CellType.Spawn:
-					texOut.SetPixel(corX, ResultY, new Color(1.0f, 1.0f, 1.0f));
+					texOut.SetPixel(corX, ResultY, Color.white);
 					break;
 				case CellType.Blocked:
-					texOut.SetPixel(corX, ResultY, new Color(0.0f, 0.0f, 0.0f));
+					texOut.SetPixel(corX, ResultY, Color.black);
 					break;
 				case CellType.Room:
-					texOut.SetPixel(corX, ResultY, new Color(1.0f, 1.0f, 1.0f));
+					texOut.SetPixel(corX, ResultY, Color.white);
 					break;
 				case CellType.Corridor:
-					texOut.SetPixel(corX, ResultY, new Color(1.0f, 1.0f, 1.0f));
+					texOut.SetPixel(corX, ResultY, Color.white);
 					break;
 				case CellType.Door:
-					texOut.SetPixel(corX, ResultY, new Color(1.0f, 1.0f, 1.0f));
+					texOut.SetPixel(corX, ResultY, Color.white);
 					break;
 				case CellType.EntranceMark:
-					texOut.SetPixel(corX, ResultY, new Color(1.0f, 1.0f, 1.0f));
+					texOut.SetPixel(corX, ResultY, Color.white);
 					break;
 				case CellType.Perimeter:
-				                    texOut.SetPixel(corX, ResultY, new Color(0.0f, 0.0f, 1.0f));
+				                    texOut.SetPixel(corX, ResultY, Color.blue);
 					break;
 				// Red marks any type not listed.
 				default:
-					texOut.SetPixel(corX, ResultY, new Color(1.0f, 0.0f, 0.0f));
+					texOut.SetPixel(corX, ResultY, Color.red);
 					break;
 				}
 			}

@@ -296,6 +296,8 @@ namespace UnityEngine
         public static Color white { get { return new Color(1, 1, 1); } }
         public static Color red { get { return new Color(1, 0, 0); } }
         public static Color green { get { return new Color(0, 1, 0); } }
+        public static Color blue { get { return new Color(0, 0, 1); } }
+        public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f); } }
         public static Color magenta { get { return new Color(1, 0, 1); } }
 
         /// <summary>Approximate, as Unity: the squared distance of the four channels.</summary>
